@@ -1,0 +1,248 @@
+using System;
+using System.Threading;
+using System.IO;     
+using System.Data.Odbc;
+using Encryption.Keys;
+using System.Web;
+using System.Web.Script.Serialization;
+using System.Management;
+
+namespace DockLibrary
+{
+    public class Utilities
+    {
+        public const string DATA_PATH = "\\cytanix\\service\\Dock";
+        public const string LOG_PATH = "\\log";
+        public const string INI_PATH = "\\ini";
+        public const string TMP_PATH = "\\tmp";
+
+        public static string WORK_PATH = "";
+
+        /// <summary>
+        /// WORK_PATH is cached after the first call, so a non-empty value assigned beforehand
+        /// replaces the Documents-based default. The folder check runs on every call, and its
+        /// result is ignored.
+        /// </summary>
+        public static string GetWorkPath()
+        {
+            if (string.IsNullOrEmpty(WORK_PATH))
+            {
+                string personalPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
+                WORK_PATH = personalPath + DATA_PATH;
+            }
+            CheckPath(WORK_PATH);
+            return WORK_PATH;
+        }
+
+        public static string GetLogPath()
+        {
+            string strWkPath = GetWorkPath();
+            string strLogPath = strWkPath + LOG_PATH;
+            return strLogPath;
+        }
+
+        public static string GetIniPath()
+        {
+            string strWkPath = GetWorkPath();
+            string strLogPath = strWkPath + INI_PATH;
+            return strLogPath;
+        }
+
+        public static string GetTmpPath()
+        {
+            string strWkPath = GetWorkPath();
+            string strLogPath = strWkPath + TMP_PATH;
+            return strLogPath;
+        }
+
+        /// <summary>
+        /// Creates every missing folder level of mPath in turn. Returns null on success, or the
+        /// message from the first level that could not be created, which also stops the loop.
+        /// </summary>
+        public static string CheckPath(string mPath)
+        {
+            string sResult = null;
+            if (!System.IO.Directory.Exists(mPath))
+            {
+                string[] sa;
+                sa = mPath.Split('\\');
+                string tmp = sa[0];
+                int indx = 1;
+                // A UNC path splits with two empty leading parts. "\\srv\share\a" gives ["", "",
+                // "srv", "share", "a"], so the walk starts from "\\srv" at index 3. The path must
+                // contain at least one backslash, or sa[1] does not exist.
+                if (string.IsNullOrEmpty(sa[1]))
+                {
+                    tmp = "\\\\" + sa[2];
+                    indx = 3;
+                }
+                for (int i = indx; i < sa.Length; i++)
+                {
+                    tmp = tmp + "\\" + sa[i];
+                    if (!System.IO.Directory.Exists(tmp))
+                    {
+                        sResult = CreateDir(tmp);
+                        if (sResult != null) break;
+                    }
+                }
+            }
+            return sResult;
+        }
+
+        /// <summary>
+        /// Grants Everyone full control on the new folder so other accounts can write logs there.
+        /// Any failure becomes a returned message instead of an exception.
+        /// </summary>
+        public static string CreateDir(string mPath)
+        {
+            string sResult = null;
+            try
+            {
+                System.IO.Directory.CreateDirectory(mPath);
+                System.Security.AccessControl.DirectorySecurity security = System.IO.Directory.GetAccessControl(mPath);
+                security.AddAccessRule(new System.Security.AccessControl.FileSystemAccessRule("Everyone",
+        System.Security.AccessControl.FileSystemRights.FullControl, System.Security.AccessControl.AccessControlType.Allow));
+                System.IO.Directory.SetAccessControl(mPath, security);
+            }
+            catch (Exception e)
+            {
+                sResult = "CheckPath - Error: " + e.Message;
+            }
+            return sResult;
+        }
+
+        public static string CopyFile(string mScrFile, string mDestFile)
+        {
+            string sResult = null;
+            try
+            {
+                // File.Copy does not overwrite, so an existing destination comes back as an error
+                // message.
+                System.IO.File.Copy(mScrFile, mDestFile);
+            }
+            catch (Exception e)
+            {
+                sResult = "CopyFile - Error: " + e.Message;
+            }
+            return sResult;
+        }
+    }
+
+    public class Log
+    {
+        public static string GetLogFullPath()
+        {
+            string strLogPath = Utilities.GetLogPath();
+            // Month and day are not zero-padded, so March gives a folder named "3", not "03".
+            string strResult = strLogPath + "\\" + DateTime.Now.Year + "\\" + DateTime.Now.Month + "\\" + DateTime.Now.Day;
+            return strResult;
+        }
+
+        public static string GetLogFileName(ref string mError)
+        {
+            mError = null;
+            string strFullPath = GetLogFullPath();
+            mError = Utilities.CheckPath(strFullPath);
+            // One file per hour, named by the yyyyMMdd_HH pattern, so all writes within the same
+            // hour append to one file.
+            string strFileName = strFullPath + "\\" + DateTime.Now.ToString("yyyyMMdd_HH") + ".txt";
+            return strFileName;
+        }
+
+        public static string WriteLog(string message)
+        {
+            string sError = null;
+            string strFileName = Log.GetLogFileName(ref sError);
+            // If the folder cannot be created, nothing is written and the folder error is
+            // returned.
+            if (sError != null) return sError;
+            Log.Write(strFileName, message);
+            return sError;
+        }
+
+        /// <summary>
+        /// Always returns null, because the result of WriteLog is discarded.
+        /// </summary>
+        public static string WriteEmptyLine()
+        {
+            string sError = null;
+            Log.WriteLog(string.Empty);
+            return sError;
+        }
+
+        public const string DOUBLE_DASHED_LINE = "=========================================================================================";
+        public static string WriteDashedLine()
+        {
+            string sError = null;
+            Log.WriteLog(DOUBLE_DASHED_LINE);
+            return sError;
+        }
+
+
+        /// <summary>
+        /// Appends when the file exists and creates it otherwise. Errors are returned as text, and
+        /// the writer is always closed in finally.
+        /// </summary>
+        private static string Write(string filename, string message)
+        {
+            string sError = null;
+            StreamWriter W = null;
+            try
+            {
+                {
+                    if (File.Exists(filename))
+                    {
+                        W = File.AppendText(filename);
+                    }
+                    else
+                    {
+                        W = new System.IO.StreamWriter(filename);
+                    }
+                    // Every line is prefixed with a local timestamp in the form "yyyy-MM-dd
+                    // HH:mm:ss - ".
+                    string text = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + " - " + message;
+                    W.Flush();
+                    W.WriteLine(text);
+                }
+            }
+            catch (Exception ex)
+            {
+                sError = ex.Message;
+            }
+            finally
+            {
+                if (W != null) W.Close();
+            }
+            return sError;
+        }
+    }
+
+    public class DockHeaderObject
+    {
+        public string Crhctrl;
+        public string Puhtrm;
+        public string Puhpuu;
+        public string Puhtrp;
+        public string Puhdat;
+        public string Puhdrv;
+        public string Pudate;
+        public string Optime;
+        public string Totshp;
+        public string Opdoor;
+        public string Totpcs;
+        public string Totwht;
+        public string Totskd;
+        public string Loadflag;
+        public string Chkcomp;
+        public string Hdockin;
+        public string Hdocktm;
+        public string Hdockout;
+        public string Hdockoutt;
+        public string Crdes;
+
+        public DockHeaderObject() {
+            // Crdes starts empty. Every other field stays null until set.
+            Crdes = "";
+        }
+    }
+}

@@ -1,0 +1,491 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using System.Net.Sockets;
+using System.Data;       
+using System.Data.Odbc;
+using Encryption.Keys;
+
+namespace DockLibrary
+{
+    class HdrTripInfoObject {
+        public string Trm;
+        public string Unit;
+        public string Trip;
+
+        public HdrTripInfoObject() {
+            Trm = "";
+            Unit = "";
+            Trip = "";
+        }
+    }
+
+    class Encryption
+    {
+        public string Endata(string data, out string error)
+        {
+            error = null;
+            string result = "";
+            try
+            {
+                Key key = new Key();
+                
+                // The same 512 is passed to both Encryption and Decryption, so the two calls must
+                // stay in step.
+                result = key.Encryption(512, data);
+            }
+            catch (Exception e)
+            {
+                error = e.Message;
+            }
+            return result;
+        }
+
+
+        public string Dedata(string data, out string error)
+        {
+            error = null;
+            string result = "";
+            try
+            {
+                Key key = new Key();
+                result = key.Decryption(512, data);
+            }
+            catch (Exception e)
+            {
+                error = e.Message;
+            }
+            return result;
+        }
+
+
+        /// <summary>
+        /// Convenience overload that discards the error, so a failure only shows as an empty
+        /// result.
+        /// </summary>
+        public string Dedata(string data)
+        {
+            string error = null;
+            return Dedata(data, out error);
+        }
+
+        /// <summary>
+        /// Splits on ';', decrypts each piece separately and rejoins them with ';'. A piece that
+        /// fails to decrypt becomes an empty string, and its error is dropped. Empty input yields
+        /// one empty piece.
+        /// </summary>
+        public string DeMixData(string inData) {
+
+            string sResult = "";
+            string[] words = inData.Split(';');
+            List<string> ListData = new List<string>();
+            foreach (string wd in words)
+            {
+                string error;
+                string outData = Dedata(wd, out error);
+                ListData.Add(outData);
+            }
+            foreach (string d in ListData) {
+                if (sResult.Length > 0) sResult += ";";
+                sResult += d;
+            }
+            return sResult;
+        }
+
+    }
+
+    class DockUpdateAs
+    {
+
+        //1 R Header Update
+        public static bool TEST = true;
+
+        public string UpdateHeader(string cellno, DockHeaderObject obj)
+        {
+            string sError = null;
+            string sql = UpdateHeaderCheckSql(obj);
+            // The header key is CRHCTRL, PUHTRM, PUHPUU and PUHTRP. All four must be set, or the
+            // update matches no row.
+            sError = SetData(ConfigData.AS400_CON, sql);
+            return sError;
+        }
+
+        //2 U Detail Update
+        public string UpdateDetail(string cellno, DockDetailObject obj)
+        {
+            string sError = null;
+            string sql = UpdateDetailSql(obj);
+            sError = SetData(ConfigData.AS400_CON, sql);
+            return sError;
+        }
+
+        //3 C Detail Cancel
+        public string RemoveDetail(string cellno, DockDetailObject obj)
+        {
+            string sError = null;
+            string sql = RemoveDetailSql(obj);
+            string eSql = RemoveExceptionSql(obj);
+            // The matching exception row is deleted only after the detail statement succeeds. The
+            // two statements are separate, so a failure on the second leaves the detail change in
+            // place.
+            sError = SetData(ConfigData.AS400_CON, sql);
+            if (sError == null)
+            {
+                sError = SetData(ConfigData.AS400_CON, eSql);
+            }
+            return sError;
+        }
+
+        //4 P New Detail Exist
+        public string UpdateNewDetail(string cellno, DockDetailObject obj)
+        {
+            string sError = null;
+            string sql = UpdateNewDetailSql(obj);
+            sError = SetData(ConfigData.AS400_CON, sql);
+            return sError;
+        }
+
+        //5 E Exceptioni New
+        public string UpdateExcept(string cellno, DockExceptObject obj)
+        {
+            string sError = null;
+            string sql = GetNewExceptSql(obj);
+            sError = SetData(ConfigData.AS400_CON, sql);
+            return sError;
+        }
+
+        //6 E Exception Exist
+        public string UpdateExistExcept(string cellno, DockExceptObject obj)
+        {
+            string sError = null;
+            string sql = GetUpdateExceptSql(obj);
+            sError = SetData(ConfigData.AS400_CON, sql);
+            return sError;
+        }
+
+        //7 E Cancel Exception exist
+        public string RemoveExistExcept(string cellno, DockExceptObject obj)
+        {
+            string sError = null;
+            string sql = GetRemoveExceptSql(obj);
+            sError = SetData(ConfigData.AS400_CON, sql);
+            return sError;
+        }
+
+        //8 A Add Detail Exist
+        public string AddDetail(string cellno, DockDetailObject obj)
+        {
+            string sError = null;
+            string sql = AddDetailSql(obj);
+            sError = SetData(ConfigData.AS400_CON, sql);
+            return sError;
+        }
+
+        //9 G Check Detail
+        public string CheckExistDetail(DockDetailObject obj, out DataTable dt)
+        {
+            string sError = null;
+            dt = null;
+            string sql = ExistDetailSql(obj);
+            DockLoadData ld = new DockLoadData();
+            // dt is filled by DockLoadData.GetData. Callers decide existence from it and from the
+            // returned error.
+            sError = ld.GetData(ConfigData.AS400_CON, sql, out dt);
+            return sError;
+        }
+
+        //10 H Check Exception for Saveing anter scan_used('U')
+        public string CheckExistException(DockExceptObject obj, out DataTable dt)
+        {
+            string sError = null;
+            dt = null;
+            string sql = ExistExceptionSql(obj);
+            DockLoadData ld = new DockLoadData();
+            sError = ld.GetData(ConfigData.AS400_CON, sql, out dt);
+            return sError;
+        }
+                                                                                                                                 
+
+
+        //Main SQL
+
+        //1 CLARKEFORMS R
+        public static string UpdateHeaderCheckSql(DockHeaderObject obj)
+        {
+            string sql;
+
+            // A Hdockin value longer than one character selects the dock-in update. Anything else
+            // selects the dock-out update of CHKCOMP and the out date and time.
+            if (obj.Hdockin != null && obj.Hdockin.Length > 1)
+            {
+                sql = "UPDATE PRODCTLIBR.CROSSDOCKH SET HDOCKIN='" + Quote(obj.Hdockin) + "', HDOCKTM='" + Quote(obj.Hdocktm) + "' WHERE CRHCTRL='" + Quote(obj.Crhctrl) + "' AND PUHTRM='" + Quote(obj.Puhtrm) + "' AND PUHPUU='" + Quote(obj.Puhpuu) + "' AND PUHTRP='" + Quote(obj.Puhtrp) + "'";
+            }
+            else
+            {
+                // A null Chkcomp is written as an empty string.
+                if (obj.Chkcomp == null) obj.Chkcomp = "";
+                sql = "UPDATE PRODCTLIBR.CROSSDOCKH SET CHKCOMP='" + Quote(obj.Chkcomp) + "', HDOCKOUT='" + Quote(obj.Hdockout) + "', HDOCKOUTT='" + Quote(obj.Hdockoutt) + "' WHERE CRHCTRL='" + Quote(obj.Crhctrl) + "' AND PUHTRM='" + Quote(obj.Puhtrm) + "' AND PUHPUU='" + Quote(obj.Puhpuu) + "' AND PUHTRP='" + Quote(obj.Puhtrp) + "'";
+            }
+            return sql;
+        }
+
+        //2 CLARKEFORMS U
+        public static string UpdateDetailSql(DockDetailObject obj)
+        {
+            // Empty date and time become "0", the same values RemoveDetailSql writes when clearing
+            // a scan.
+            if (string.IsNullOrEmpty(obj.Crddate)) obj.Crddate = "0";
+            if (string.IsNullOrEmpty(obj.Crdtime)) obj.Crdtime = "0";
+            string sql;
+            string user = obj.Crduser;
+            // The user is cut to its first 10 characters here only. Crduser must not be null, or
+            // Length throws.
+            if (user.Length > 10) { 
+                user = user.Substring(0, 10);
+            }
+            sql = "UPDATE PRODCTLIBR.CROSSDOCKD SET CRDUSER='" + Quote(user) + "', CRDDATE='" + Quote(obj.Crddate) + "', CRDTIME='" + Quote(obj.Crdtime) + "', CRDEVICE='" + Quote(obj.Crdevice) + "' WHERE CRDCTRL='" + Quote(obj.Crdctrl) + "' AND PHPRO#='" + Quote(obj.PhproNo) + "' AND PUHPUU='" + Quote(obj.Puhpuu) + "'";
+            return sql;
+        }
+
+        //3 CLARKEFORMS C
+        public static string RemoveDetailSql(DockDetailObject obj)
+        {
+            string sql = "UPDATE PRODCTLIBR.CROSSDOCKD SET CRDUSER='', CRDDATE='0', CRDTIME='0', CRDEVICE='' WHERE CRDCTRL='" + Quote(obj.Crdctrl) + "' AND PHPRO#='" + Quote(obj.PhproNo) + "' AND PUHPUU='" + Quote(obj.Puhpuu) + "'";
+            // Rows of type "L" are deleted outright. Other rows keep the row and only clear the
+            // scan fields.
+            if (obj.Crdtype == "L")
+            {
+                sql = "DELETE FROM PRODCTLIBR.CROSSDOCKD WHERE CRDCTRL='" + Quote(obj.Crdctrl) + "' AND PHPRO#='" + Quote(obj.PhproNo) + "' AND PUHPUU='" + Quote(obj.Puhpuu) + "'";
+            }
+            return sql;
+        }
+
+        //4 CLARKEFORMS P
+        public static string UpdateNewDetailSql(DockDetailObject obj)
+        {
+            if (string.IsNullOrEmpty(obj.Crddate)) obj.Crddate = "0";
+            if (string.IsNullOrEmpty(obj.Crdtime)) obj.Crdtime = "0";
+            string sql = "UPDATE PRODCTLIBR.CROSSDOCKD SET OPTNDR='" + Quote(obj.Optndr) + "', PHTPCS='" + Quote(obj.Phtpcs) + "', PHTWGT='" + Quote(obj.Phtwgt) + "', CRDTYPE='" + Quote(obj.Crdtype) + "', CRDUSER='" + Quote(obj.Crduser) + "', CRDDATE='" + Quote(obj.Crddate) + "', CRDTIME='" + Quote(obj.Crdtime) + "', CRDEVICE='" + Quote(obj.Crdevice) + "' WHERE CRDCTRL='" + Quote(obj.Crdctrl) + "' AND PHPRO#='" + Quote(obj.PhproNo) + "' AND PUHPUU='" + Quote(obj.Puhpuu) + "'";
+            return sql;
+        }
+
+        //5 CLARKEFORMS E
+        public static string GetNewExceptSql(DockExceptObject obj)
+        {
+            string sql = "INSERT INTO PRODCTLIBR.CROSSDOCKE (CDECRTL,CDEPRO,CDEUNIT,CDELOD,CDEXCOD,CDESKID,CDEPCS,CDEWGT,CDEUSER,CDEDATE,CDETIME,CDEVICE) VALUES ('" + Quote(obj.Cdecrtl) + "','" + Quote(obj.Cdepro) + "','" + Quote(obj.Cdeunit) + "','" + Quote(obj.Cdelod) + "','"  + Quote(obj.Cdexcod) + "','" + Quote(obj.Cdeskid) + "','" + Quote(obj.Cdepcs) + "','" + Quote(obj.Cdewgt) + "','" + Quote(obj.Cdeuser) + "','" + Quote(obj.Cdedate) + "','" + Quote(obj.Cdetime) + "','" + Quote(obj.Cdevice) + "')";
+            return sql;
+        }
+
+        //6 CLARKEFORMS E
+        public static string GetUpdateExceptSql(DockExceptObject obj)
+        {
+            // Exception rows are keyed only by CDECRTL and CDEPRO, so every matching row is
+            // updated.
+            string sql = "UPDATE PRODCTLIBR.CROSSDOCKE SET CDEUNIT='" + Quote(obj.Cdeunit) + "', CDELOD='" + Quote(obj.Cdelod) + "', CDEXCOD='" + Quote(obj.Cdexcod) + "', CDESKID='" + Quote(obj.Cdeskid) + "', CDEPCS='" + Quote(obj.Cdepcs) + "', CDEWGT='" + Quote(obj.Cdewgt) + "', CDEUSER='" + Quote(obj.Cdeuser) + "', CDEDATE='" + Quote(obj.Cdedate) + "', CDETIME='" + Quote(obj.Cdetime) + "', CDEVICE='" + Quote(obj.Cdevice) + "' WHERE CDECRTL='" + Quote(obj.Cdecrtl) + "' AND CDEPRO='" + Quote(obj.Cdepro) + "'";
+            return sql;
+        }
+
+        //7 CLARKEFORMS E
+        public static string GetRemoveExceptSql(DockExceptObject obj)
+        {
+            string sql = "DELETE FROM PRODCTLIBR.CROSSDOCKE WHERE CDECRTL='" + Quote(obj.Cdecrtl) + "' AND CDEPRO='" + Quote(obj.Cdepro) + "'";
+            return sql;
+        }
+
+        //7 CLARKEFORMS E
+        public static string RemoveExceptionSql(DockDetailObject obj)
+        {
+            string sql = "DELETE FROM PRODCTLIBR.CROSSDOCKE WHERE CDECRTL='" + Quote(obj.Crdctrl) + "' AND CDEPRO='" + Quote(obj.PhproNo) + "'";
+            return sql;
+        }
+
+        //8 CLARKEFORMS A
+        public static string AddDetailSql(DockDetailObject obj)
+        {
+            DateTime localtime = DateTime.Now;
+
+            // Inserts a detail row keyed like the updates, on CRDCTRL, PHPRO# and PUHPUU, plus
+            // trip fields. The date and time are taken from the object as given.
+            string sql = "INSERT INTO PRODCTLIBR.CROSSDOCKD (CRDCTRL,PUHTRM,CDDTRM,PUHPUU,PUHTRP,PUHDAT,PHPRO#,OPTNDR,PHTPCS,PHTWGT,CRDTYPE,CRDUSER,CRDDATE,CRDTIME,CRDEVICE) VALUES ('" + Quote(obj.Crdctrl) + "','" + Quote(obj.Puhtrm) + "','" + Quote(obj.Cddtrm) + "','" + Quote(obj.Puhpuu) + "','" + Quote(obj.Puhtrp) + "','" + Quote(obj.Puhdat) + "','" + Quote(obj.PhproNo) + "','" + Quote(obj.Optndr) + "','" + Quote(obj.Phtpcs) + "','" + Quote(obj.Phtwgt) + "','" + Quote(obj.Crdtype) + "','" + Quote(obj.Crduser) + "','" + Quote(obj.Crddate) + "','" + Quote(obj.Crdtime) + "','" + Quote(obj.Crdevice) + "')";
+            return sql;
+        }
+
+        //9 CLARKEFORMS G
+        public string ExistDetailSql(DockDetailObject obj)
+        {
+            // The existence check also filters on PUHTRP, which the update and delete statements
+            // do not use.
+            string sql = "SELECT * FROM PRODCTLIBR.CROSSDOCKD WHERE CRDCTRL='" + Quote(obj.Crdctrl) + "' AND PHPRO#='" + Quote(obj.PhproNo) + "' AND PUHPUU='" + Quote(obj.Puhpuu) + "' AND PUHTRP='" + Quote(obj.Puhtrp) + "'";
+            return sql;
+        }
+
+        //10 CLARKEFORMS H
+        public string ExistExceptionSql(DockExceptObject obj)
+        {
+            string sql = "SELECT * FROM PRODCTLIBR.CROSSDOCKE WHERE CDECRTL='" + Quote(obj.Cdecrtl) + "' AND CDEPRO='" + Quote(obj.Cdepro) + "'";
+            return sql;
+        }
+
+        /// <summary>
+        /// Doubles single quotes so a value cannot end the SQL literal early. A null value stays
+        /// null, and string concatenation then writes it as an empty literal ''.
+        /// </summary>
+        private static string Quote(string value)
+        {
+            if (value == null) return null;
+            return value.Replace("'", "''");
+        }
+                                                                                                                                 
+
+        //Database IO SET sql String
+        public string SetData(string connString, string sql)
+        {
+            // While TEST is true, no SQL runs and every update reports "test". Callers that treat
+            // non-null as failure will see every update as failed.
+            if (TEST) return "test";
+            string iSet = null;
+            using (OdbcConnection sqlconnection = new OdbcConnection(connString))
+            {
+
+                try
+                {
+                    sqlconnection.Open();
+                }
+                catch (Exception ex)
+                {
+                    // Only the fixed message is logged and returned. The exception text is not
+                    // written anywhere.
+                    iSet = ex.Message;
+                    Log.WriteLog("AS400 Database Connection Error.");
+                    return "AS400 Database Connection Error.";
+                }
+
+
+
+                using (OdbcCommand cmd = new OdbcCommand(sql, sqlconnection))
+                {
+                    try
+                    {
+                        cmd.ExecuteNonQuery();
+                    }
+                    catch (Exception ex)
+                    {
+                        // On failure, the full statement and the exception text are logged, and
+                        // the caller gets a fixed message.
+                        Log.WriteLog("AS400 Database Set Operation Error.");
+                        Log.WriteLog("SQL: ");
+                        Log.WriteLog(sql);
+                        Log.WriteLog("Error: ");
+                        Log.WriteLog(ex.Message);
+                        iSet = "Error for AS400 Database Set Data Operation.";
+                    }
+                }
+            }
+            return iSet;
+        }
+    }
+
+    class DockSaveUpdate {
+
+        public string cellno;
+        public string batch;
+        public string type;
+        public string data;
+        /// <summary>
+        /// The fields are stored before the TEST check, so they hold the latest call's values even
+        /// in test mode.
+        /// </summary>
+        public void Save(string cellno, string batch, string type, string data) {
+
+            this.cellno = cellno;
+            this.batch = batch;
+            this.type = type;
+            this.data = data;
+            if (DockUpdateAs.TEST) return;
+            Log.WriteEmptyLine();
+            Log.WriteDashedLine();
+            Log.WriteLog("Save Upload Data intot MinovioMobile.dbo.SaveDockData.");
+            Log.WriteLog("Phone: "+cellno);
+            Log.WriteLog("Type: " + type);
+            Log.WriteLog(data);
+            Log.WriteDashedLine();
+            Log.WriteEmptyLine();
+            // The insert runs on a separate thread, so Save returns before it finishes. Its error
+            // only reaches the log, never the caller.
+            Thread objthr1 = new Thread(SaveThread);
+            objthr1.Start();
+        }
+
+        /// <summary>
+        /// Reads the instance fields when it runs, so a later Save on the same object before then
+        /// changes what is stored.
+        /// </summary>
+        private void SaveThread() { 
+
+        System.DateTime localtime = DateTime.Now;
+            string recvdate = localtime.ToString("yyyyMMdd");
+            string recvtime = localtime.ToString("HHmmss");
+
+            DataProMs dat = new DataProMs();
+            string error = this.SaveDockData(ConfigData.MOBIL_CON);
+        }
+
+        //Database Save
+        public string SaveDockData(string connString)
+        {
+            string iError = null;
+            using (OdbcConnection sqlconnection = new OdbcConnection(connString))
+            {
+
+                try
+                {
+                    sqlconnection.Open();
+                }
+                catch (Exception ex)
+                {
+                    iError = ex.Message;
+                    Log.WriteLog("FRIMS Database Connection Error.");
+                    return "FRIMS Database Connection Error.";
+                }
+
+
+
+                // ODBC binds "?" markers by position, so the parameters must be added in column
+                // order. The names are only labels.
+                using (OdbcCommand cmd = new OdbcCommand("INSERT INTO MinovioMobile.dbo.SaveDockData (TelNo, Batch, DataType, Data, AddDate, AddTime) VALUES (?, ?, ?, ?, ?, ?)", sqlconnection))
+                {
+                    try
+                    {
+                        DateTime localtime = DateTime.Now;
+                        string recvdate = localtime.ToString("yyyyMMdd");
+                        string recvtime = localtime.ToString("HHmmss");
+
+                        // The parameter sizes, 16, 8, 1, 400, 8 and 6, limit how much of each
+                        // value is sent.
+                        cmd.Parameters.Add("@TelNo", OdbcType.NChar, 16).Value = cellno;
+                        cmd.Parameters.Add("@Batch", OdbcType.NChar, 8).Value = batch;
+                        cmd.Parameters.Add("@DataType", OdbcType.NChar, 1).Value = type;
+                        cmd.Parameters.Add("@Data", OdbcType.NChar, 400).Value = data;
+                        // The stored date and time are server local time, formatted as yyyyMMdd
+                        // and HHmmss.
+                        cmd.Parameters.Add("@AddDate", OdbcType.NChar, 8).Value = recvdate;
+                        cmd.Parameters.Add("@AddTime", OdbcType.NChar, 6).Value = recvtime;
+
+                        cmd.ExecuteNonQuery();
+
+                    }
+                    catch (Exception ex)
+                    {
+                        Log.WriteLog("Database Set Operation Error.");
+                        Log.WriteLog("SQL: ");
+                        Log.WriteLog("Error: ");
+                        Log.WriteLog(ex.Message);
+                        iError = "Error for FRIMS Database Set Data Operation.";
+                    }
+                }
+            }
+            return iError;
+        }
+    }
+
+}
