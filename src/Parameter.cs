@@ -36,7 +36,7 @@ namespace DockLibrary
             // end input data
 
             // encode data
-            Encryption.Encryption ecs = new Encryption.Encryption();
+            Encryption ecs = new Encryption();
             String encodeType;
             foreach (String str in inputData)
             {

@@ -56,7 +56,7 @@ namespace DockLibrary
 
         private String CheckData()
         {
-            Encryption.Keys.Key ekey = new Encryption.Keys.Key();
+            global::Encryption.Keys.Key ekey = new global::Encryption.Keys.Key();
 
             String str = ekey.Decryption(256, str1);
 
