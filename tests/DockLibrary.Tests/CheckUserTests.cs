@@ -1,0 +1,50 @@
+using Xunit;
+
+namespace DockLibrary.Tests
+{
+    public class CheckUserTests
+    {
+        [Fact]
+        public void KnownPhoneSetsTheCustomersAs400Connection()
+        {
+            string phone = Db.Unique(10);
+            string conn = "DSN=AS400;UID=ASUSER;PWD=" + phone;
+            string cust = Db.AddUser(phone, conn);
+            ConfigData.AS400_CON = null;
+
+            BasicUserInfo user;
+            Assert.Null(new Process().CheckUser(phone, out user));
+            Assert.Equal(cust, user.Cust_ID);
+            Assert.Equal(conn, ConfigData.AS400_CON);
+        }
+
+        [Fact]
+        public void PhoneIsFoundWithAndWithoutItsCountryDigit()
+        {
+            string ten = Db.Unique(10), eleven = "1" + Db.Unique(10);
+            Db.AddUser("1" + ten, Db.As400);
+            Db.AddUser(eleven.Substring(1), Db.As400);
+
+            BasicUserInfo user;
+            Assert.Null(new Process().CheckUser(ten, out user));
+            Assert.Equal("1" + ten, user.Asset_Phone);
+            Assert.Null(new Process().CheckUser(eleven, out user));
+            Assert.Equal(eleven.Substring(1), user.Asset_Phone);
+        }
+
+        [Fact]
+        public void UnknownPhoneOrCustomerWithoutAs400IsRefused()
+        {
+            string phone = Db.Unique(10);
+            BasicUserInfo user;
+            Result r = new Process().CheckUser(phone, out user);
+            Assert.Equal("Error", r.Title);
+            Assert.Equal(new[] { "Permission Denied." }, r.Detail);
+
+            Db.AddUser(phone, null);
+            r = new Process().CheckUser(phone, out user);
+            Assert.Equal("Error", r.Title);
+            Assert.Equal(new[] { "Invalid Customer." }, r.Detail);
+        }
+    }
+}
