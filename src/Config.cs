@@ -54,9 +54,9 @@ namespace DockLibrary
         {
             Assembly cAssembly = System.Reflection.Assembly.GetCallingAssembly();
 
-            Uri uExecutable = new Uri(Path.GetDirectoryName(cAssembly.CodeBase));
+            Uri uExecutable = new Uri(cAssembly.CodeBase);
             ExeConfigurationFileMap configFile = new ExeConfigurationFileMap();
-            configFile.ExeConfigFilename = Path.Combine(uExecutable.LocalPath,
+            configFile.ExeConfigFilename = Path.Combine(Path.GetDirectoryName(uExecutable.LocalPath),
             cAssembly.GetName().Name + ".dll.config");
             return ConfigurationManager.OpenMappedExeConfiguration(
             configFile, ConfigurationUserLevel.None);
