@@ -160,22 +160,22 @@ namespace DockLibrary
             obj.Chkcomp = dr["CHKCOMP"].ToString().TrimEnd();
             try
             {
-                obj.Chkcomp = dr["HDOCKIN"].ToString().TrimEnd();
+                obj.Hdockin = dr["HDOCKIN"].ToString().TrimEnd();
             }
             catch { }
             try
             {
-                obj.Chkcomp = dr["HDOCKTM"].ToString().TrimEnd();
+                obj.Hdocktm = dr["HDOCKTM"].ToString().TrimEnd();
             }
             catch { }
             try
             {
-                obj.Chkcomp = dr["HDOCKOUT"].ToString().TrimEnd();
+                obj.Hdockout = dr["HDOCKOUT"].ToString().TrimEnd();
             }
             catch { }
             try
             {
-                obj.Chkcomp = dr["HDOCKOUTT"].ToString().TrimEnd();
+                obj.Hdockoutt = dr["HDOCKOUTT"].ToString().TrimEnd();
             }
             catch { }
 

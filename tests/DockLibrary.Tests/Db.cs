@@ -63,5 +63,29 @@ namespace DockLibrary.Tests
                 id, id, "Dock", phone, id);
             return id;
         }
+
+        public static void AddDoor(string ctrl, string unit, string trm, string door, string dockOut)
+        {
+            Exec(As400, "INSERT INTO PRODCTLIBR.CROSSDOCKR (CRCTRL, CRUNIT, CRDES, CRORG, CRDOOR, CRDOCKOUT, CRDOCKOUTT) VALUES (?, ?, ?, ?, ?, ?, ?)",
+                ctrl, unit, "MTL", trm, door, dockOut, "0");
+        }
+
+        public static void AddHeader(string ctrl, string trm, string unit, string trip, string loadFlag)
+        {
+            Exec(As400, "INSERT INTO PRODCTLIBR.CROSSDOCKH (CRHCTRL, PUHTRM, PUHPUU, PUHTRP, PUHDAT, TOTPCS, LOADFLAG, CHKCOMP, HDOCKIN, HDOCKTM, HDOCKOUT, HDOCKOUTT) " +
+                "VALUES (?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?)", ctrl, trm, unit, trip, "20261201", "10", loadFlag, "N", "20261201", "0810", "20261202", "1130");
+        }
+
+        public static void AddDetail(string ctrl, string trm, string unit, string trip, string pro, string type, string date)
+        {
+            Exec(As400, "INSERT INTO PRODCTLIBR.CROSSDOCKD (CRDCTRL, PUHTRM, CDDTRM, PUHPUU, PUHTRP, PUHDAT, PHPRO#, PHTPCS, CRDTYPE, CRDUSER, CRDDATE, CRDTIME, CRDEVICE) " +
+                "VALUES (?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?)", ctrl, trm, "T02", unit, trip, date, pro, "4", type, "", "0", "0", "");
+        }
+
+        public static void AddException(string ctrl, string pro, string code)
+        {
+            Exec(As400, "INSERT INTO PRODCTLIBR.CROSSDOCKE (CDECRTL, CDEPRO, CDEUNIT, CDELOD, CDEXCOD, CDEPCS, CDEUSER) VALUES (?, ?, ?, ?, ?, ?, ?)",
+                ctrl, pro, "U1", "L", code, "1", "DOCK");
+        }
     }
 }
