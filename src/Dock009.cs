@@ -98,7 +98,7 @@ namespace DockLibrary
     {
 
         //1 R Header Update
-        public static bool TEST = true;
+        public static bool TEST = false;
 
         public string UpdateHeader(string cellno, DockHeaderObject obj)
         {
@@ -340,8 +340,8 @@ namespace DockLibrary
         //Database IO SET sql String
         public string SetData(string connString, string sql)
         {
-            // While TEST is true, no SQL runs and every update reports "test". Callers that treat
-            // non-null as failure will see every update as failed.
+            // TEST is false, so the statement runs on the AS400. Set true, no SQL would run and every
+            // update would report "test", which the callers take as a failure.
             if (TEST) return "test";
             string iSet = null;
             using (OdbcConnection sqlconnection = new OdbcConnection(connString))
