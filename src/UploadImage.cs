@@ -240,7 +240,7 @@ namespace DockLibrary
                 Log.WriteLog("Base64 Decode end");
                 MemoryStream streamBitmap = new MemoryStream(bitmapData);
                 Bitmap bitImage = (Bitmap)Image.FromStream(streamBitmap);
-                bitImage.Save(strFn, System.Drawing.Imaging.ImageFormat.Jpeg);
+                using (FileStream file = File.Create(strFn)) bitImage.Save(file, System.Drawing.Imaging.ImageFormat.Jpeg);
             }
             catch (Exception e)
             {

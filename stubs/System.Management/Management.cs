@@ -30,8 +30,10 @@ namespace System.Management
             List<ManagementObject> disks = new List<ManagementObject>();
             foreach (DriveInfo drive in DriveInfo.GetDrives())
             {
+                // WMI names a drive without its trailing separator ("C:" for C:\), so "/" gives "",
+                // and SysInfo's DeviceID + "\\brimswebservice" stays a rooted path.
                 if (drive.DriveType == DriveType.Fixed)
-                    disks.Add(new ManagementObject(drive.RootDirectory.Name));
+                    disks.Add(new ManagementObject(drive.Name.TrimEnd(Path.DirectorySeparatorChar)));
             }
             return disks;
         }
