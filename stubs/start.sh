@@ -32,7 +32,7 @@ done
 # The gateway, restarted so that a new build is the one that runs.
 dotnet build -v q -nologo "$here/SqlGateway/SqlGateway.csproj" >/dev/null
 pkill -f 'SqlGateway.exe' || true
-nohup mono "$here/SqlGateway/bin/Debug/net48/SqlGateway.exe" 5432 "$port" >/tmp/SqlGateway.log 2>&1 &
+nohup mono "$here/SqlGateway/bin/Debug/net48/SqlGateway.exe" 5432 "$port" </dev/null >/tmp/SqlGateway.log 2>&1 &
 for _ in $(seq 50); do pg_isready -q -h localhost -p 5432 && break; sleep 0.2; done
 
 for db in brims:sa minoviomobile:sa as400:ASUSER; do

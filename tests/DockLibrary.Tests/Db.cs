@@ -1,6 +1,8 @@
 using System;
 using System.Data;
 using System.Data.Odbc;
+using System.Web.Script.Serialization;
+using Xunit;
 
 namespace DockLibrary.Tests
 {
@@ -86,6 +88,31 @@ namespace DockLibrary.Tests
         {
             Exec(As400, "INSERT INTO PRODCTLIBR.CROSSDOCKE (CDECRTL, CDEPRO, CDEUNIT, CDELOD, CDEXCOD, CDEPCS, CDEUSER) VALUES (?, ?, ?, ?, ?, ?, ?)",
                 ctrl, pro, "U1", "L", code, "1", "DOCK");
+        }
+    }
+
+    /// <summary>
+    /// A test of the jobs, with a phone of its own whose customer reaches the stand-in AS400,
+    /// and keys of its own.
+    /// </summary>
+    public abstract class JobTest
+    {
+        protected readonly Process process = new Process();
+        protected readonly JavaScriptSerializer json = new JavaScriptSerializer();
+        protected readonly string phone = Db.Unique(10);
+        protected readonly string ctrl = Db.Unique(8);
+        protected readonly string unit = "U" + Db.Unique(6);
+        protected readonly string customer;
+
+        protected JobTest()
+        {
+            customer = Db.AddUser(phone, Db.As400);
+        }
+
+        /// <summary>The Title and the one Detail line.</summary>
+        protected static string[] Lines(Result r)
+        {
+            return new[] { r.Title, Assert.Single(r.Detail) };
         }
     }
 }

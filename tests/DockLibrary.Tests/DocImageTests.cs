@@ -8,17 +8,18 @@ using Xunit;
 
 namespace DockLibrary.Tests
 {
-    public class DocImageTests
+    /// <summary>
+    /// The asset's pin is the customer id that Db.AddUser gives it.
+    /// </summary>
+    public class DocImageTests : JobTest
     {
-        private readonly Process process = new Process();
-        private readonly string pin;
-        private readonly string unit = "U" + Db.Unique(6);
         private readonly string image;
+        private readonly string pin;
 
         public DocImageTests()
         {
             Assert.Equal("OK", ConfigData.GetConfigData());
-            pin = Db.AddUser(Db.Unique(10), Db.As400);
+            pin = customer;
             using (Bitmap bitmap = new Bitmap(16, 8))
             using (MemoryStream png = new MemoryStream())
             {
@@ -61,11 +62,6 @@ namespace DockLibrary.Tests
             Assert.Equal(new[] { "Error", "The data is not correct!" }, Lines(process.UploadDocImage(Key(pin + ",123,X"), "6", unit, image)));
             Assert.Equal(new[] { "Error", "Pin is not existing!" }, Lines(process.UploadDocImage(Key(Db.Unique(8) + ",123,L"), "6", unit, image)));
             Assert.Equal(new[] { "Error", "Save data error!" }, Lines(process.UploadDocImage(Key(pin + ",123,L"), "6", unit, Convert.ToBase64String(new byte[] { 1, 2, 3 }))));
-        }
-
-        private static string[] Lines(Result r)
-        {
-            return new[] { r.Title, Assert.Single(r.Detail) };
         }
     }
 }

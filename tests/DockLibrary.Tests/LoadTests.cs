@@ -1,5 +1,4 @@
 using System.Data;
-using System.Web.Script.Serialization;
 using Xunit;
 
 namespace DockLibrary.Tests
@@ -7,19 +6,9 @@ namespace DockLibrary.Tests
     /// <summary>
     /// The read jobs, each on rows of its own in the stand-in AS400, for a phone of its own.
     /// </summary>
-    public class LoadTests
+    public class LoadTests : JobTest
     {
-        private readonly Process process = new Process();
-        private readonly JavaScriptSerializer json = new JavaScriptSerializer();
-        private readonly string phone = Db.Unique(10);
-        private readonly string ctrl = Db.Unique(8);
         private readonly string trm = "T" + Db.Unique(4);
-        private readonly string unit = "U" + Db.Unique(6);
-
-        public LoadTests()
-        {
-            Db.AddUser(phone, Db.As400);
-        }
 
         private string HeaderJson(string headerCtrl)
         {
@@ -148,11 +137,6 @@ namespace DockLibrary.Tests
 
             Assert.Equal(new[] { "Error", "Cannot find exception info from system." },
                 Lines(process.GetExceptionInfo(phone, ctrl, Db.Unique(9))));
-        }
-
-        private static string[] Lines(Result r)
-        {
-            return new[] { r.Title, Assert.Single(r.Detail) };
         }
     }
 }

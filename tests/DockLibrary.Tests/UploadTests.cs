@@ -1,6 +1,5 @@
 using System.Data;
 using System.Threading;
-using System.Web.Script.Serialization;
 using Xunit;
 
 namespace DockLibrary.Tests
@@ -8,19 +7,9 @@ namespace DockLibrary.Tests
     /// <summary>
     /// The update jobs, checked on the rows that they change in the stand-in AS400.
     /// </summary>
-    public class UploadTests
+    public class UploadTests : JobTest
     {
-        private readonly Process process = new Process();
-        private readonly JavaScriptSerializer json = new JavaScriptSerializer();
-        private readonly string phone = Db.Unique(10);
-        private readonly string ctrl = Db.Unique(8);
         private readonly string pro = Db.Unique(9);
-        private readonly string unit = "U" + Db.Unique(6);
-
-        public UploadTests()
-        {
-            Db.AddUser(phone, Db.As400);
-        }
 
         private DataTable Details()
         {
