@@ -9,9 +9,9 @@ data=/var/lib/postgresql/dock
 port=5433
 
 # Debian's own cluster would hold the gateway's port.
-if pg_lsclusters -h 2>/dev/null | awk '$3 == 5432 && $4 == "online" { found = 1 } END { exit !found }'; then
-    pg_lsclusters -h | awk '$3 == 5432 { print $1, $2 }' | while read -r ver name; do pg_ctlcluster "$ver" "$name" stop; done
-fi
+pg_lsclusters -h | awk '$3 == 5432 && $4 == "online" { print $1, $2 }' | while read -r ver name; do
+    pg_ctlcluster "$ver" "$name" stop
+done
 
 if [ ! -d "$data" ]; then
     install -d -o postgres -g postgres "$data"
