@@ -56,12 +56,18 @@ namespace SqlGateway
                         byte[] body = Read(c, ReadInt(c) - 4);
                         if (type == 'Q' || type == 'P')
                         {
-                            // Parse starts with the statement name; Query holds the text alone.
-                            string[] parts = Encoding.UTF8.GetString(body).Split(new[] { '\0' }, type == 'P' ? 3 : 2);
-                            int sql = type == 'P' ? 1 : 0;
-                            parts[sql] = Regex.Replace(parts[sql], "'[^']*'?|\"[^\"]*\"?|(?<![\\w$#])[A-Za-z_][\\w$#]*#(?![\\w$])",
-                                m => m.Value[0] == '\'' || m.Value[0] == '"' ? m.Value : "\"" + m.Value + "\"");
-                            body = Encoding.UTF8.GetBytes(string.Join("\0", parts));
+                            // Parse starts with the statement name and ends with binary type ids;
+                            // Query holds the text alone.
+                            int start = type == 'P' ? Array.IndexOf(body, (byte)0) + 1 : 0;
+                            int end = Array.IndexOf(body, (byte)0, start);
+                            byte[] sql = Encoding.UTF8.GetBytes(Regex.Replace(Encoding.UTF8.GetString(body, start, end - start),
+                                "'[^']*'?|\"[^\"]*\"?|(?<![\\w$#])[A-Za-z_][\\w$#]*#(?![\\w$])",
+                                m => m.Value[0] == '\'' || m.Value[0] == '"' ? m.Value : "\"" + m.Value + "\""));
+                            MemoryStream rewritten = new MemoryStream();
+                            rewritten.Write(body, 0, start);
+                            rewritten.Write(sql, 0, sql.Length);
+                            rewritten.Write(body, end, body.Length - end);
+                            body = rewritten.ToArray();
                         }
                         Send(s, new[] { (byte)type }, body);
                     }
