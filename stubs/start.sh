@@ -31,8 +31,16 @@ done
 
 # The gateway, restarted so that a new build is the one that runs.
 dotnet build -v q -nologo "$here/SqlGateway/SqlGateway.csproj" >/dev/null
-pkill -f 'SqlGateway.exe' || true
+pidfile=/tmp/SqlGateway.pid
+if [ -f "$pidfile" ]; then
+    pid=$(cat "$pidfile")
+    if tr '\0' ' ' 2>/dev/null <"/proc/$pid/cmdline" | grep -q 'SqlGateway.exe'; then
+        kill "$pid"
+        while kill -0 "$pid" 2>/dev/null; do sleep 0.1; done
+    fi
+fi
 nohup mono "$here/SqlGateway/bin/Debug/net48/SqlGateway.exe" 5432 "$port" </dev/null >/tmp/SqlGateway.log 2>&1 &
+echo $! >"$pidfile"
 for _ in $(seq 50); do pg_isready -q -h localhost -p 5432 && break; sleep 0.2; done
 
 for db in brims:sa minoviomobile:sa as400:ASUSER; do
