@@ -34,7 +34,7 @@ dotnet build -v q -nologo "$here/SqlGateway/SqlGateway.csproj" >/dev/null
 pidfile=/tmp/SqlGateway.pid
 if [ -f "$pidfile" ]; then
     pid=$(cat "$pidfile")
-    if tr '\0' ' ' 2>/dev/null <"/proc/$pid/cmdline" | grep -q 'SqlGateway.exe'; then
+    if grep -qs 'SqlGateway.exe' "/proc/$pid/cmdline"; then
         kill "$pid"
         while kill -0 "$pid" 2>/dev/null; do sleep 0.1; done
     fi
