@@ -62,8 +62,7 @@ namespace DockLibrary
         }
 
         /// <summary>
-        /// Shared across all callers. DataProMs replaces FRIMS_CON with its fixed string whenever a
-        /// user is looked up.
+        /// Shared across all callers.
         /// </summary>
         public static string MOBIL_CON = null;
         public static string FRIMS_CON = null;

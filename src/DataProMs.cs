@@ -9,14 +9,10 @@ namespace DockLibrary
     /// </summary>
     class DataProMs
     {
-        public const string db_frims = "Driver={SQL Server};Server=frims-data.example;Database=Brims;UID=sa;PWD=<password>;";
-
         public string GetUserInfo(string cellno, out DataTable dt)
         {
             string result = null;
             dt = null;
-            // Overwrites any connection string loaded by ConfigData with this fixed one.
-            ConfigData.FRIMS_CON = db_frims;
 
             string data = cellno;
             string dataNew = cellno;
@@ -353,7 +349,6 @@ namespace DockLibrary
         {
             string result = null;
             dt = null;
-            ConfigData.FRIMS_CON = db_frims;
 
             string data = cellno;
             string dataNew = cellno;

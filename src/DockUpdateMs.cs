@@ -5,13 +5,11 @@ namespace DockLibrary
 {
     class DockUpdateMs
     {
-        private const String connstrm = "Driver={SQL Server};Server=dbhost.example;DATABASE=MinovioMobile;UID=sa;PWD=<password>";
-
         public static String SaveDockSqlPro(String cellno, String ctrl, String prono, String method, String type, String data)
         {
             String errmsg = null;
 
-            OdbcConnection conn = new OdbcConnection(connstrm);
+            OdbcConnection conn = new OdbcConnection(ConfigData.MOBIL_CON);
 
             try
             {
@@ -68,7 +66,7 @@ namespace DockLibrary
         {
             String errmsg = null;
 
-            OdbcConnection conn = new OdbcConnection(connstrm);
+            OdbcConnection conn = new OdbcConnection(ConfigData.MOBIL_CON);
 
             try
             {
@@ -123,7 +121,7 @@ namespace DockLibrary
         {
             String errmsg = null;
 
-            OdbcConnection conn = new OdbcConnection(connstrm);
+            OdbcConnection conn = new OdbcConnection(ConfigData.MOBIL_CON);
 
             try
             {

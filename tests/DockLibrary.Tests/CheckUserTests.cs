@@ -4,6 +4,11 @@ namespace DockLibrary.Tests
 {
     public class CheckUserTests
     {
+        public CheckUserTests()
+        {
+            Assert.Equal("OK", ConfigData.GetConfigData());
+        }
+
         [Fact]
         public void KnownPhoneSetsTheCustomersAs400Connection()
         {
@@ -33,7 +38,7 @@ namespace DockLibrary.Tests
         }
 
         [Fact]
-        public void UnknownPhoneOrCustomerWithoutAs400IsRefused()
+        public void UnknownPhoneCustomerWithoutAs400OrUnreachableBrimsIsRefused()
         {
             string phone = Db.Unique(10);
             BasicUserInfo user;
@@ -45,6 +50,11 @@ namespace DockLibrary.Tests
             r = new Process().CheckUser(phone, out user);
             Assert.Equal("Error", r.Title);
             Assert.Equal(new[] { "Invalid Customer." }, r.Detail);
+
+            // The user is looked up where the config's Brims connection points.
+            ConfigData.FRIMS_CON = "DSN=NOSUCHBRIMS";
+            r = new Process().CheckUser(phone, out user);
+            Assert.Equal(new[] { "FRIMS Database Connection Error." }, r.Detail);
         }
     }
 }

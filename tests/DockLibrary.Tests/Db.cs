@@ -106,6 +106,7 @@ namespace DockLibrary.Tests
 
         protected JobTest()
         {
+            Assert.Equal("OK", ConfigData.GetConfigData());
             customer = Db.AddUser(phone, Db.As400);
         }
 

@@ -18,7 +18,6 @@ namespace DockLibrary.Tests
 
         public DocImageTests()
         {
-            Assert.Equal("OK", ConfigData.GetConfigData());
             pin = customer;
             using (Bitmap bitmap = new Bitmap(16, 8))
             using (MemoryStream png = new MemoryStream())

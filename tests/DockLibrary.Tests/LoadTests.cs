@@ -37,6 +37,11 @@ namespace DockLibrary.Tests
             Assert.Equal(1, logged.Rows.Count);
             Assert.Equal("GetLoadHeader", logged.Rows[0]["Method"].ToString());
             Assert.Equal(request, logged.Rows[0]["Data"].ToString());
+
+            // The request log goes where the config's MinovioMobile connection points.
+            ConfigData.MOBIL_CON = "DSN=NOSUCHMOBILE";
+            Assert.Equal("OK", process.GetLoadHeader(phone, request).Title);
+            Assert.Equal(1, Db.Rows(Db.Mobile, "SELECT Method FROM dbo.DataDockMulti WHERE TelNo = ?", phone).Rows.Count);
         }
 
         [Fact]

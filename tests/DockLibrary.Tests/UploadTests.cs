@@ -148,7 +148,6 @@ namespace DockLibrary.Tests
         [Fact]
         public void BadJsonGivesTheJobsMessageAndASavedError()
         {
-            Assert.Equal("OK", ConfigData.GetConfigData());
             Assert.Equal("Error for updating detail info.", process.UpLoadDetail(phone, "{bad").Detail[0]);
             Assert.Equal("Error for removing detail info.", process.RemoveDetail(phone, "{bad").Detail[0]);
             Assert.Equal("Error for adding detail into system.", process.AddDetail(phone, "{bad").Detail[0]);
