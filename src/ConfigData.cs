@@ -62,10 +62,12 @@ namespace DockLibrary
         }
 
         /// <summary>
-        /// Shared across all callers.
+        /// Shared across all callers, but for AS400_CON: each thread keeps its own, which
+        /// Process.CheckUser sets to the customer of the request that the thread serves.
         /// </summary>
         public static string MOBIL_CON = null;
         public static string FRIMS_CON = null;
+        [ThreadStatic]
         public static string AS400_CON = null;
     }
 }

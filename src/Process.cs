@@ -142,9 +142,8 @@ namespace DockLibrary
             }
             else
             {
-                // Sets a static shared connection string, so each request points later data calls
-                // at this customer's back end. Concurrent requests for different customers share
-                // this one value.
+                // Points this thread's later data calls at this customer's back end; a request
+                // on another thread keeps its own customer's.
                 ConfigData.AS400_CON = userObj.Conn_String;
 
                 return null;

@@ -1,3 +1,4 @@
+using System.Threading;
 using Xunit;
 
 namespace DockLibrary.Tests
@@ -20,6 +21,16 @@ namespace DockLibrary.Tests
             BasicUserInfo user;
             Assert.Null(new Process().CheckUser(phone, out user));
             Assert.Equal(cust, user.Cust_ID);
+            Assert.Equal(conn, ConfigData.AS400_CON);
+
+            // A request for another customer, on a thread of its own, leaves this one's as it is.
+            string other = Db.Unique(10);
+            Db.AddUser(other, "DSN=AS400;UID=ASUSER;PWD=" + other);
+            Result otherResult = new Result();
+            Thread request = new Thread(() => { BasicUserInfo u; otherResult = new Process().CheckUser(other, out u); });
+            request.Start();
+            request.Join();
+            Assert.Null(otherResult);
             Assert.Equal(conn, ConfigData.AS400_CON);
         }
 
