@@ -90,8 +90,9 @@ namespace DockLibrary
         }
 
         /// <summary>
-        /// Grants Everyone full control on the new folder so other accounts can write logs there.
-        /// Any failure becomes a returned message instead of an exception.
+        /// Grants the service's own account full control on the new folder; other accounts get only
+        /// what the parent folder gives them. Any failure becomes a returned message instead of an
+        /// exception.
         /// </summary>
         public static string CreateDir(string mPath)
         {
@@ -100,7 +101,7 @@ namespace DockLibrary
             {
                 System.IO.Directory.CreateDirectory(mPath);
                 System.Security.AccessControl.DirectorySecurity security = System.IO.Directory.GetAccessControl(mPath);
-                security.AddAccessRule(new System.Security.AccessControl.FileSystemAccessRule("Everyone",
+                security.AddAccessRule(new System.Security.AccessControl.FileSystemAccessRule(System.Security.Principal.WindowsIdentity.GetCurrent().User,
         System.Security.AccessControl.FileSystemRights.FullControl, System.Security.AccessControl.AccessControlType.Allow));
                 System.IO.Directory.SetAccessControl(mPath, security);
             }
