@@ -162,7 +162,7 @@ namespace DockLibrary
                 try
                 {
                     command = new System.Data.Odbc.OdbcCommand(sql, connection);
-                    command.Parameters.Add(new System.Data.Odbc.OdbcParameter("@pDateStamp", System.DateTime.Now.ToString("yyyyyMMdd hh:mm:ss")));
+                    command.Parameters.Add(new System.Data.Odbc.OdbcParameter("@pDateStamp", System.DateTime.Now.ToString("yyyyMMdd HH:mm:ss")));
                     System.Data.Odbc.OdbcParameter parameter = new System.Data.Odbc.OdbcParameter();
                     parameter.ParameterName = "@pBatchNo";
                     parameter.OdbcType = System.Data.Odbc.OdbcType.Int;
