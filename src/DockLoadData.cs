@@ -240,9 +240,8 @@ namespace DockLibrary
         }
 
         /// <summary>
-        /// Returns null on success. If Open fails, the error is logged and the result is set, but
-        /// the command still runs on the closed connection. Its exception then replaces the result
-        /// with the raw driver message.
+        /// Returns null on success. If Open fails, the error is logged and a fixed message is
+        /// returned at once; if the command fails, the raw driver message is returned.
         /// </summary>
         public string GetData(string connString, string sql, out DataTable dt)
         {
@@ -264,6 +263,7 @@ namespace DockLibrary
                     Log.WriteLog("Error: ");
                     Log.WriteLog(ex.Message);
                     result = "Error for AS400 Database Get Data Operation.";
+                    return result;
                 }
 
                 System.Data.Odbc.OdbcCommand command = null;
