@@ -157,7 +157,7 @@ namespace DockLibrary
             // If the folder cannot be created, nothing is written and the folder error is
             // returned.
             if (sError != null) return sError;
-            Log.Write(strFileName, message);
+            sError = Log.Write(strFileName, message);
             return sError;
         }
 
