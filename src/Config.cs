@@ -11,8 +11,7 @@ namespace DockLibrary
     class Config
     {
         /// <summary>
-        /// A missing name throws NullReferenceException, and its message is returned as if it were
-        /// the value, so callers cannot tell an error from a real value.
+        /// A missing name throws ConfigurationErrorsException, which names it.
         /// </summary>
         public string GetConnectionStrings(Configuration cfg, string name)
         {
@@ -23,7 +22,7 @@ namespace DockLibrary
             }
             catch (System.Exception e)
             {
-                result = e.Message;
+                throw new ConfigurationErrorsException("Connection string " + name + ": " + e.Message, e);
             }
 
             return result;
@@ -39,7 +38,7 @@ namespace DockLibrary
             }
             catch (Exception ex)
             {
-                result = ex.Message;
+                throw new ConfigurationErrorsException("App setting " + name + ": " + ex.Message, ex);
             }
 
             return result;

@@ -12,8 +12,7 @@ namespace DockLibrary
     public class ConfigData
     {
         /// <summary>
-        /// Returns "OK" or the error message. A missing entry does not throw here, because Config
-        /// returns the exception text, which then gets decrypted as if it were data.
+        /// Returns "OK" or the error message, such as that of Config for a missing entry.
         /// </summary>
         public static string GetConfigData()
         {
