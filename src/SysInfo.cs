@@ -21,7 +21,7 @@ namespace DockLibrary
 
         /// <summary>
         /// Builds and creates &lt;disk&gt;\brimswebservice\server\dc step by step. Any failure
-        /// returns null, and a later call tries again from the first level still null.
+        /// returns null, and a later call tries again from brimswebservice.
         /// </summary>
         public string GetDocumentCapturePath()
         {
@@ -47,7 +47,7 @@ namespace DockLibrary
                 ret = BWS_SERVR_DOC_C;
             }
             catch(Exception ex)
-            { }
+            { BWS = BWS_SERVR = BWS_SERVR_DOC_C = null; }
             return ret;
         }
 

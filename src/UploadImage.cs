@@ -127,6 +127,7 @@ namespace DockLibrary
             Log.WriteLog("Check Uploaded Image info process start.");
             errmsg = mDataProMs.GetData(ConfigData.FRIMS_CON, sql1, out dt1);
             Log.WriteLog("Check Uploaded Image info process end.");
+            if (errmsg != null) return errmsg;
             if ((dt1 != null) && (dt1.Rows.Count > 0))
             {
                 unitNo = dt1.Rows.Count + 1;
@@ -164,7 +165,7 @@ namespace DockLibrary
         {
             
             String str = note;
-            String[] arr = str.Split(';');
+            String[] arr = str.Split(new char[] { ';' }, 2);
 
             String str1 = "";
             String str2 = ""; // unit
@@ -224,7 +225,9 @@ namespace DockLibrary
 
             try
             {
-                String tmpPath = SysInfo.instance.GetDocumentCapturePath() + "\\" + year;
+                String tmpPath = SysInfo.instance.GetDocumentCapturePath();
+                if (tmpPath == null) return MSG_DATA_SAVE_ERR;
+                tmpPath += "\\" + year;
                 CheckPath(tmpPath);
 
                 tmpPath += "\\" + month;
@@ -238,8 +241,8 @@ namespace DockLibrary
                 Log.WriteLog("Base64 Decode start.");
                 byte[] bitmapData = Convert.FromBase64String(ImgIn);
                 Log.WriteLog("Base64 Decode end");
-                MemoryStream streamBitmap = new MemoryStream(bitmapData);
-                Bitmap bitImage = (Bitmap)Image.FromStream(streamBitmap);
+                using (MemoryStream streamBitmap = new MemoryStream(bitmapData))
+                using (Bitmap bitImage = (Bitmap)Image.FromStream(streamBitmap))
                 using (FileStream file = File.Create(strFn)) bitImage.Save(file, System.Drawing.Imaging.ImageFormat.Jpeg);
             }
             catch (Exception e)
@@ -305,7 +308,7 @@ namespace DockLibrary
         private String GetCheckUploadedDataSql(String assetId, int type, String note)
         {
             String str = note;
-            String[] arr = str.Split(';');
+            String[] arr = str.Split(new char[] { ';' }, 2);
 
             String str1 = "";
             String str2 = ""; // unit
