@@ -818,12 +818,12 @@ namespace DockLibrary
         /// <summary>
         /// No user check or logging here; the four strings go to UploadImage as they are.
         /// </summary>
-        public Result UploadDocImage(string str1, string str2, string str3, string str4)
+        public Result UploadDocImage(string key, string sum, string note, string imgIn)
         {
             string mErr = null;
             List<string> outData = null;
 
-            UploadImage aUploadImage = new UploadImage(str1, str2, str3, str4);
+            UploadImage aUploadImage = new UploadImage(key, sum, note, imgIn);
             mErr = aUploadImage.Upload();
 
             return GetResult(mErr, outData);
@@ -834,14 +834,14 @@ namespace DockLibrary
         /// <summary>
         /// Both keys are required; they are logged in the control and Pro# slots with empty data.
         /// </summary>
-        public Result GetExceptionInfo(string cellno, string str1, string str2)
+        public Result GetExceptionInfo(string cellno, string ctrl, string prono)
         {
             string mErr = null;
             string outData = null;
 
             try
             {
-                if (string.IsNullOrEmpty(str1) || string.IsNullOrEmpty(str2))
+                if (string.IsNullOrEmpty(ctrl) || string.IsNullOrEmpty(prono))
                 {
                     mErr = "Input Data is null or empty.";
                     return GetResult(mErr, outData);
@@ -854,11 +854,11 @@ namespace DockLibrary
                 {
                     return mResult;
                 }
-                DockUpdateMs.DataDockMultiPro(userObj.Cust_ID, cellno, str1, str2, "GetExceptionInfo", "");
+                DockUpdateMs.DataDockMultiPro(userObj.Cust_ID, cellno, ctrl, prono, "GetExceptionInfo", "");
                 
 
                 DockLoadData aDockLoadData = new DockLoadData();
-                mErr = aDockLoadData.GetExcept(str1, str2, out outData);
+                mErr = aDockLoadData.GetExcept(ctrl, prono, out outData);
             }
             catch (Exception ex)
             {

@@ -16,23 +16,23 @@ namespace DockLibrary
 
         private DataProMs mDataProMs;
 
-        private String str1;
-        private String str2;
-        private String str3; // note
-        private String str4; // imgIn
+        private String key;
+        private String sum;
+        private String note;
+        private String imgIn;
         private String strPin;
         private String assetId;
-        private String strBBYID;
+        private String strBBID;
         private int type;
         private String errmsg;
 
-        public UploadImage(String str1, String str2, String str3, String str4)
+        public UploadImage(String key, String sum, String note, String imgIn)
         {
             this.mDataProMs = new DataProMs();
-            this.str1 = str1;
-            this.str2 = str2;
-            this.str3 = str3;
-            this.str4 = str4;
+            this.key = key;
+            this.sum = sum;
+            this.note = note;
+            this.imgIn = imgIn;
         }
 
         public String Upload()
@@ -47,7 +47,7 @@ namespace DockLibrary
 
             Log.WriteLog("Check Data OK.");
 
-            retStr = SaveDockData(this.str3, this.str4);
+            retStr = SaveDockData(this.note, this.imgIn);
            
             Log.WriteLog("Image Upload Process end");
 
@@ -58,7 +58,7 @@ namespace DockLibrary
         {
             global::Encryption.Keys.Key ekey = new global::Encryption.Keys.Key();
 
-            String str = ekey.Decryption(256, str1);
+            String str = ekey.Decryption(256, key);
 
             if (str.IndexOf(",") == -1)
             {
@@ -71,7 +71,7 @@ namespace DockLibrary
                 return MSG_DATA_NO_CORRECT;
             }
 
-            if( !CheckSum(arr[1], str2) ) {
+            if( !CheckSum(arr[1], sum) ) {
                 return MSG_DATA_NO_CORRECT;
             }
 
@@ -91,19 +91,19 @@ namespace DockLibrary
             strPin = arr[0];
 
             // check the data
-            String sql1 = "SELECT * FROM Brims.dbo.Asset WHERE Asset_Pin='" + strPin.Replace("'", "''") + "'";
+            String sql = "SELECT * FROM Brims.dbo.Asset WHERE Asset_Pin='" + strPin.Replace("'", "''") + "'";
 
-            DataTable dt1;
-            String strErr1 = mDataProMs.GetData(ConfigData.FRIMS_CON, sql1, out dt1);
-            if (strErr1 != null)
+            DataTable dt;
+            String strErr = mDataProMs.GetData(ConfigData.FRIMS_CON, sql, out dt);
+            if (strErr != null)
             {
                 return MSG_DATA_CHECK_ERR;
             }
 
-            if ((dt1 != null) && (dt1.Rows.Count == 1))
+            if ((dt != null) && (dt.Rows.Count == 1))
             {
-                assetId = dt1.Rows[0]["Asset_ID"].ToString().TrimEnd();
-                strBBYID = dt1.Rows[0]["Asset_BBID"].ToString().TrimEnd();
+                assetId = dt.Rows[0]["Asset_ID"].ToString().TrimEnd();
+                strBBID = dt.Rows[0]["Asset_BBID"].ToString().TrimEnd();
             }
             else
             {
@@ -121,16 +121,16 @@ namespace DockLibrary
 
             // find max sequence no
             int unitNo = 0;
-            String sql1 = GetCheckUploadedDataSql(assetId, type, note);
+            String checkSql = GetCheckUploadedDataSql(assetId, type, note);
 
-            DataTable dt1 = null;
+            DataTable dt = null;
             Log.WriteLog("Check Uploaded Image info process start.");
-            errmsg = mDataProMs.GetData(ConfigData.FRIMS_CON, sql1, out dt1);
+            errmsg = mDataProMs.GetData(ConfigData.FRIMS_CON, checkSql, out dt);
             Log.WriteLog("Check Uploaded Image info process end.");
             if (errmsg != null) return errmsg;
-            if ((dt1 != null) && (dt1.Rows.Count > 0))
+            if ((dt != null) && (dt.Rows.Count > 0))
             {
-                unitNo = dt1.Rows.Count + 1;
+                unitNo = dt.Rows.Count + 1;
             }
             else
             {
@@ -150,8 +150,8 @@ namespace DockLibrary
 
             Log.WriteLog("Save Image info process start.");
             // save image path
-            String sql2 = GetInsertImgAsFileSql(assetId, strFN, type, note, unitNo);
-            errmsg = mDataProMs.SetData(ConfigData.FRIMS_CON, sql2);
+            String insertSql = GetInsertImgAsFileSql(assetId, strFN, type, note, unitNo);
+            errmsg = mDataProMs.SetData(ConfigData.FRIMS_CON, insertSql);
             Log.WriteLog("Save Image info process end.");
             // end save image path
 
@@ -164,34 +164,33 @@ namespace DockLibrary
         private String GetInsertImgAsFileSql(String assetId, String strFn, int type, String note, int no)
         {
             
-            String str = note;
-            String[] arr = str.Split(new char[] { ';' }, 2);
+            String[] arr = note.Split(new char[] { ';' }, 2);
 
-            String str1 = "";
-            String str2 = ""; // unit
+            String noteText = "";
+            String unit = "";
 
             if (arr.Length == 1)
             {
-                str1 = "";
-                str2 = arr[0];
+                noteText = "";
+                unit = arr[0];
             }
             else if (arr.Length == 2)
             {
-                str1 = arr[1];
-                str2 = arr[0];
+                noteText = arr[1];
+                unit = arr[0];
             }
 
             if (no > 0)
-                str1 += " " + no;
+                noteText += " " + no;
 
-            if (str1.Length > 99)
-                str1 = str1.Substring(0, 99);
+            if (noteText.Length > 99)
+                noteText = noteText.Substring(0, 99);
 
-            if (str2.Length > 99)
-                str2 = str2.Substring(0, 99);
+            if (unit.Length > 99)
+                unit = unit.Substring(0, 99);
 
-            str1 = str1.Replace("'", "''");
-            str2 = str2.Replace("'", "''");
+            noteText = noteText.Replace("'", "''");
+            unit = unit.Replace("'", "''");
 
 
             StringBuilder sb = new StringBuilder(13);
@@ -205,9 +204,9 @@ namespace DockLibrary
             sb.Append("', '");
             sb.Append(strFn);
             sb.Append("', '");
-            sb.Append(str1);
+            sb.Append(noteText);
             sb.Append("', '");
-            sb.Append(str2);
+            sb.Append(unit);
             sb.Append("')");
 
             return sb.ToString();
@@ -307,31 +306,30 @@ namespace DockLibrary
 
         private String GetCheckUploadedDataSql(String assetId, int type, String note)
         {
-            String str = note;
-            String[] arr = str.Split(new char[] { ';' }, 2);
+            String[] arr = note.Split(new char[] { ';' }, 2);
 
-            String str1 = "";
-            String str2 = ""; // unit
+            String noteText = "";
+            String unit = "";
 
             if (arr.Length == 1)
             {
-                str1 = "";
-                str2 = arr[0];
+                noteText = "";
+                unit = arr[0];
             }
             else if (arr.Length == 2)
             {
-                str1 = arr[1];
-                str2 = arr[0];
+                noteText = arr[1];
+                unit = arr[0];
             }
 
-            if (str1.Length > 99)
-                str1 = str1.Substring(0, 99);
+            if (noteText.Length > 99)
+                noteText = noteText.Substring(0, 99);
 
-            if (str2.Length > 99)
-                str2 = str2.Substring(0, 99);
+            if (unit.Length > 99)
+                unit = unit.Substring(0, 99);
 
-            str1 = str1.Replace("'", "''");
-            str2 = str2.Replace("'", "''");
+            noteText = noteText.Replace("'", "''");
+            unit = unit.Replace("'", "''");
 
 
             StringBuilder sb = new StringBuilder(13);
@@ -341,9 +339,9 @@ namespace DockLibrary
             sb.Append("' AND DC_Type='");
             sb.Append(type);
             sb.Append("' AND DC_Note LIKE '");
-            sb.Append(str1);
+            sb.Append(noteText);
             sb.Append("%' AND DC_Unit='");
-            sb.Append(str2);
+            sb.Append(unit);
             sb.Append("'");
 
             return sb.ToString();
