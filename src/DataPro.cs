@@ -9,26 +9,26 @@ namespace DockLibrary
     {
         public string GetString(DataTable dt){
             JavaScriptSerializer js = new JavaScriptSerializer();
-            List<Dictionary<String, Object>> List = new List<Dictionary<String, Object>>();
-            Dictionary<String, Object> root;
+            List<Dictionary<String, Object>> rows = new List<Dictionary<String, Object>>();
+            Dictionary<String, Object> row;
 
             foreach (DataRow dr in dt.Rows)
             {
-                root = new Dictionary<String, Object>();
+                row = new Dictionary<String, Object>();
 
                 { // get each col
                     foreach (DataColumn dc in dt.Columns)
                     {
-                        root.Add(dc.ColumnName, dr[dc]);                        
+                        row.Add(dc.ColumnName, dr[dc]);                        
                     }
                 }
                 // end get each col
 
-                List.Add(root);
+                rows.Add(row);
 
             }
 
-            string jsonString = js.Serialize(List);
+            string jsonString = js.Serialize(rows);
 
             return jsonString;
         }
@@ -37,90 +37,70 @@ namespace DockLibrary
         {
             var json = new JavaScriptSerializer();
 
-            HdrDoorInfoObject objects = json.Deserialize<HdrDoorInfoObject>(data);
-
-            return objects;
+            return json.Deserialize<HdrDoorInfoObject>(data);
         }
 
         public HdrUnitToDoorObject GetHdrUnitToDoorObj(string data)
         {
             var json = new JavaScriptSerializer();
 
-            HdrUnitToDoorObject objects = json.Deserialize<HdrUnitToDoorObject>(data);
-
-            return objects;
+            return json.Deserialize<HdrUnitToDoorObject>(data);
         }
 
         public HdrTripInfoObject GetHdrTripInfoObj(string data)
         {
             var json = new JavaScriptSerializer();
 
-            HdrTripInfoObject objects = json.Deserialize<HdrTripInfoObject>(data);
-
-            return objects;
+            return json.Deserialize<HdrTripInfoObject>(data);
         }
 
         public DockHeaderObject GetHeaderObj(string data)
         {
             var json = new JavaScriptSerializer();
 
-            DockHeaderObject objects = json.Deserialize<DockHeaderObject>(data);
-
-            return objects;
+            return json.Deserialize<DockHeaderObject>(data);
         }
 
         public DockDetailObject GetDetailObj(string data)
         {
             var json = new JavaScriptSerializer();
 
-            DockDetailObject objects = json.Deserialize<DockDetailObject>(data);
-
-            return objects;
+            return json.Deserialize<DockDetailObject>(data);
         }
 
         public DockExceptObject GetExceptObj(string data)
         {
             var json = new JavaScriptSerializer();
 
-            DockExceptObject objects = json.Deserialize<DockExceptObject>(data);
-
-            return objects;
+            return json.Deserialize<DockExceptObject>(data);
         }
 
         public string GetHeaderString(DockHeaderObject obj)
         {
             var json = new JavaScriptSerializer();
 
-            string strAccountDetails = json.Serialize(obj);
-
-            return strAccountDetails;
+            return json.Serialize(obj);
         }
 
         public string GetDetailString(DockDetailObject obj)
         {
             var json = new JavaScriptSerializer();
 
-            string strAccountDetails = json.Serialize(obj);
-
-            return strAccountDetails;
+            return json.Serialize(obj);
         }
 
         public string GetExceptString(DockExceptObject obj)
         {
             var json = new JavaScriptSerializer();
 
-            string strAccountDetails = json.Serialize(obj);
-
-            return strAccountDetails;
+            return json.Serialize(obj);
         }
 
         public string GetDoorString(DockDoorObject obj)
         {
             var json = new JavaScriptSerializer();
 
-            string strAccountDetails = json.Serialize(obj);
-
-            return strAccountDetails;
+            return json.Serialize(obj);
         }
 
         public List<DockHeaderObject> GetHeaders(DataTable dt)

@@ -28,8 +28,8 @@ namespace DockLibrary
             {
                 data = cellno.Substring(1);
             }
-            string sQL = "SELECT * FROM Brims.dbo.Asset WHERE Asset_Phone='" + SqlValue(data) + "' OR Asset_Phone='" + SqlValue(dataNew) + "'";
-            result = this.GetData(ConfigData.FRIMS_CON, sQL, out dt);
+            string sql = "SELECT * FROM Brims.dbo.Asset WHERE Asset_Phone='" + SqlValue(data) + "' OR Asset_Phone='" + SqlValue(dataNew) + "'";
+            result = this.GetData(ConfigData.FRIMS_CON, sql, out dt);
 
             return result;
         }
@@ -181,7 +181,7 @@ namespace DockLibrary
                     Log.WriteLog(sql);
                     Log.WriteLog("Error: ");
                     Log.WriteLog(ex.Message);
-                    result = "Error for FRIMS Database Get Data Operation."; ;
+                    result = "Error for FRIMS Database Get Data Operation.";
                 }
                 finally
                 {
@@ -236,7 +236,7 @@ namespace DockLibrary
                     Log.WriteLog("FRIMS Database Set Operation Error.");
                     Log.WriteLog("Error: ");
                     Log.WriteLog(ex.Message);
-                    result = "Error for FRIMS Database Set Data Operation."; ;
+                    result = "Error for FRIMS Database Set Data Operation.";
                 }
                 finally
                 {
@@ -360,13 +360,13 @@ namespace DockLibrary
             {
                 data = cellno.Substring(1);
             }
-            string sQL = "SELECT A.Asset_ID, A.Dept_ID, B.Cust_ID, A.Asset_AppName, A.Asset_Phone, C.Cust_As_Cstr " +
+            string sql = "SELECT A.Asset_ID, A.Dept_ID, B.Cust_ID, A.Asset_AppName, A.Asset_Phone, C.Cust_As_Cstr " +
                 "FROM Brims.dbo.Asset AS A " +
                 "LEFT JOIN Brims.dbo.Department AS B ON A.Dept_ID=B.Dept_ID " +
                 "LEFT JOIN Brims.dbo.Customer AS C ON C.Cust_ID=B.Cust_ID " +
                 "WHERE A.Asset_Phone='" + SqlValue(data) + "' OR A.Asset_Phone='" + SqlValue(dataNew) + "'";
 
-            result = this.GetData(ConfigData.FRIMS_CON, sQL, out dt);
+            result = this.GetData(ConfigData.FRIMS_CON, sql, out dt);
 
             return result;
         }

@@ -23,9 +23,9 @@ namespace DockLibrary
             string result = null;
             data = null;
 
-            string sQL = this.GetLoadHeaderSql(ctrl, unit);
+            string sql = this.GetLoadHeaderSql(ctrl, unit);
             DataTable dt;
-            result = this.GetData(ConfigData.AS400_CON, sQL, out dt);
+            result = this.GetData(ConfigData.AS400_CON, sql, out dt);
 
             if (result == null)
             {
@@ -54,9 +54,9 @@ namespace DockLibrary
             string result = null;
             outData = null;
 
-            string sQL = this.GetDetailSql(obj);
+            string sql = this.GetDetailSql(obj);
             DataTable dt;
-            result = this.GetData(ConfigData.AS400_CON, sQL, out dt);
+            result = this.GetData(ConfigData.AS400_CON, sql, out dt);
 
             if (result == null)
             {
@@ -67,8 +67,7 @@ namespace DockLibrary
                     DataPro p = new DataPro();
                     foreach (DockDetailObject o in detail)
                     {
-                        string data = p.GetDetailString(o);
-                        outData.Add(data);
+                        outData.Add(p.GetDetailString(o));
                     }
                 }
             }
@@ -87,9 +86,9 @@ namespace DockLibrary
             string result = null;
             data = null;
 
-            string sQL = this.GetUnloadHeaderSql(trm, unit, trip);
+            string sql = this.GetUnloadHeaderSql(trm, unit, trip);
             DataTable dt;
-            result = this.GetData(ConfigData.AS400_CON, sQL, out dt);
+            result = this.GetData(ConfigData.AS400_CON, sql, out dt);
 
             if (result == null)
             {
@@ -111,22 +110,21 @@ namespace DockLibrary
         /// Only the first row is used. The SQL orders by CRCTRL descending, so the highest open
         /// control number for the door is returned.
         /// </summary>
-        public string GetDoorInfo(string cellno, string trm, string data, out DockDoorObject outObj)
+        public string GetDoorInfo(string cellno, string trm, string door, out DockDoorObject outObj)
         {
             string result = null;
             outObj = null;
 
-            string sQL = this.GetDoorInfoSql(trm,data);
+            string sql = this.GetDoorInfoSql(trm, door);
             DataTable dt;
-            result = this.GetData(ConfigData.AS400_CON, sQL, out dt);
+            result = this.GetData(ConfigData.AS400_CON, sql, out dt);
 
             if (result == null)
             {
                 if (dt != null && dt.Rows.Count > 0)
                 {
                     DataPro p = new DataPro();
-                    DockDoorObject obj = p.GetDoor(dt.Rows[0]);
-                    outObj = obj;
+                    outObj = p.GetDoor(dt.Rows[0]);
                 }
                 else
                 {
@@ -142,14 +140,14 @@ namespace DockLibrary
         /// <summary>
         /// Same query as the overload above, but returns the door already formatted as a string.
         /// </summary>
-        public string GetDoorInfo(string cellno, string trm, string data, out string outData)
+        public string GetDoorInfo(string cellno, string trm, string door, out string outData)
         {
             string result = null;
             outData = null;
 
-            string sQL = this.GetDoorInfoSql(trm, data);
+            string sql = this.GetDoorInfoSql(trm, door);
             DataTable dt;
-            result = this.GetData(ConfigData.AS400_CON, sQL, out dt);
+            result = this.GetData(ConfigData.AS400_CON, sql, out dt);
 
             if (result == null)
             {
@@ -175,8 +173,7 @@ namespace DockLibrary
         /// </summary>
         public string GetDoorInfoSql(string trm, string door)
         {
-            string sql = null;
-            sql =
+            string sql =
                 "SELECT CRCTRL, CRUNIT, CRDES "+
                 "FROM PRODCTLIBR.CROSSDOCKR " +
                 "WHERE CRORG='" + SqlValue(trm) + "' " +
@@ -193,20 +190,18 @@ namespace DockLibrary
         /// </summary>
         public string GetLoadHeaderSql(string ctrl, string unit)
         {
-            string sQL = null;
-            sQL =
+            string sql =
                 "SELECT * FROM PRODCTLIBR.CROSSDOCKH " +
                 "WHERE CRHCTRL='" + SqlValue(ctrl) + "' " +
                     "AND PUHPUU='" + SqlValue(unit) + "' " +
                     "AND LOADFLAG='L'";
 
-            return sQL;
+            return sql;
         }
 
         public string GetUnloadHeaderSql(string trm, string unit, string trip)
         {
-            string sQL = null;
-            sQL =
+            string sql =
                 "SELECT * FROM PRODCTLIBR.CROSSDOCKH " +
                 "WHERE PUHTRM='" + SqlValue(trm) + "' " +
                     "AND PUHPUU='" + SqlValue(unit) + "' " +
@@ -214,7 +209,7 @@ namespace DockLibrary
                     "AND LOADFLAG='U' " +
                     "ORDER BY CRHCTRL DESC";
 
-            return sQL;
+            return sql;
         }
 
         /// <summary>
@@ -223,8 +218,7 @@ namespace DockLibrary
         /// </summary>
         public string GetDetailSql(DockHeaderObject obj)
         {
-            string sQL = null;
-            sQL =
+            string sql =
                 "SELECT A.CRDCTRL, A.PUHTRM, A.CDDTRM, A.PUHPUU, A.PUHTRP, A.PUHDAT, A.PHPRO#, " +
                 "A.OPTNDR, A.PHTPCS, A.PHTWGT, A.CRDTYPE, A.CRDUSER, A.CRDDATE, A.CRDTIME, A.CRDEVICE, " +
                 "B.CDEXCOD " +
@@ -236,7 +230,7 @@ namespace DockLibrary
                     "AND A.PUHPUU='" + SqlValue(obj.Puhpuu) + "' " +
                     "AND A.PUHTRP='" + SqlValue(obj.Puhtrp) + "'";
 
-            return sQL;
+            return sql;
         }
 
         /// <summary>
@@ -376,17 +370,16 @@ namespace DockLibrary
             string result = null;
             outObj = null;
 
-            string sQL = this.GetDoorInfoByUdSql(trm, unit);
+            string sql = this.GetDoorInfoByUdSql(trm, unit);
             DataTable dt;
-            result = this.GetData(ConfigData.AS400_CON, sQL, out dt);
+            result = this.GetData(ConfigData.AS400_CON, sql, out dt);
 
             if (result == null)
             {
                 if (dt != null && dt.Rows.Count > 0)
                 {
                     DataPro p = new DataPro();
-                    DockDoorObject obj = p.GetDoor(dt.Rows[0]);
-                    outObj = obj;
+                    outObj = p.GetDoor(dt.Rows[0]);
                 }
                 else
                 {
@@ -401,8 +394,7 @@ namespace DockLibrary
 
         public string GetDoorInfoByUdSql(string trm, string unit)
         {
-            string sql = null;
-            sql =
+            string sql =
                 "SELECT CRCTRL, CRUNIT, CRDES " +
                 "FROM PRODCTLIBR.CROSSDOCKR " +
                 "WHERE CRORG='" + SqlValue(trm) + "' " +
@@ -423,14 +415,14 @@ namespace DockLibrary
             string result = null;
             outData = null;
 
-            string sQL = "SELECT A.CRDCTRL, A.PUHTRM, A.CDDTRM, A.PUHPUU, A.PUHTRP, A.PUHDAT, A.PHPRO#, " +
+            string sql = "SELECT A.CRDCTRL, A.PUHTRM, A.CDDTRM, A.PUHPUU, A.PUHTRP, A.PUHDAT, A.PHPRO#, " +
                 "A.OPTNDR, A.PHTPCS, A.PHTWGT, A.CRDTYPE, A.CRDUSER, A.CRDDATE, A.CRDTIME, A.CRDEVICE, " +
                 "B.CDEXCOD FROM PRODCTLIBR.CROSSDOCKD AS A " +
                 "LEFT JOIN PRODCTLIBR.CROSSDOCKE AS B " +
                 "ON A.CRDCTRL=B.CDECRTL AND A.PHPRO#=B.CDEPRO " +
                 "WHERE A.PHPRO#='" + SqlValue(data) + "' AND A.CRDTYPE<>'L' ORDER BY PUHDAT DESC";
             DataTable dt;
-            result = this.GetData(ConfigData.AS400_CON, sQL, out dt);
+            result = this.GetData(ConfigData.AS400_CON, sql, out dt);
 
             if (result == null)
             {
@@ -441,8 +433,7 @@ namespace DockLibrary
                     DataPro p = new DataPro();
                     foreach (DockDetailObject o in detail)
                     {
-                        string data1 = p.GetDetailString(o);
-                        outData.Add(data1);
+                        outData.Add(p.GetDetailString(o));
                     }
                 }
             }
@@ -455,9 +446,9 @@ namespace DockLibrary
         public string GetExcept(string Cdecrtl, string Cdepro, out string outData)
         {
             string result = null; outData = null;
-            string sQL = "SELECT * FROM PRODCTLIBR.CROSSDOCKE WHERE CDECRTL='" + SqlValue(Cdecrtl) + "' AND CDEPRO='" + SqlValue(Cdepro) + "'";
+            string sql = "SELECT * FROM PRODCTLIBR.CROSSDOCKE WHERE CDECRTL='" + SqlValue(Cdecrtl) + "' AND CDEPRO='" + SqlValue(Cdepro) + "'";
             DataTable dt;
-            result = this.GetData(ConfigData.AS400_CON, sQL, out dt);
+            result = this.GetData(ConfigData.AS400_CON, sql, out dt);
             if (result == null)
             {
                 if (dt != null && dt.Rows.Count > 0)

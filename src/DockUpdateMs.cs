@@ -62,7 +62,7 @@ namespace DockLibrary
             return errmsg;
         }
 
-        public static String SaveDockMultiPro(String custmoer, String cellno, String ctrl, String prono, String method, String data)
+        public static String SaveDockMultiPro(String customer, String cellno, String ctrl, String prono, String method, String data)
         {
             String errmsg = null;
 
@@ -92,7 +92,7 @@ namespace DockLibrary
                         String iDate = iTime.ToString("yyyyMMdd");
                         String iTim = iTime.ToString("HHmmss");
 
-                        cmd.Parameters.Add("@Customer",   OdbcType.NChar, 20).Value = custmoer;
+                        cmd.Parameters.Add("@Customer",   OdbcType.NChar, 20).Value = customer;
                         cmd.Parameters.Add("@TelNo",    OdbcType.NChar, 16).Value = cellno;
                         cmd.Parameters.Add("@CtrlNo",   OdbcType.NChar, 8).Value = ctrl;
                         cmd.Parameters.Add("@ProNo",    OdbcType.NChar, 10).Value = prono;
@@ -117,7 +117,7 @@ namespace DockLibrary
             return errmsg;
         }
 
-        public static String DataDockMultiPro(String custmoer, String cellno, String ctrl, String prono, String method, String data)
+        public static String DataDockMultiPro(String customer, String cellno, String ctrl, String prono, String method, String data)
         {
             String errmsg = null;
 
@@ -147,7 +147,7 @@ namespace DockLibrary
                         String iDate = iTime.ToString("yyyyMMdd");
                         String iTim = iTime.ToString("HHmmss");
 
-                        cmd.Parameters.Add("@Customer", OdbcType.NChar, 20).Value = custmoer;
+                        cmd.Parameters.Add("@Customer", OdbcType.NChar, 20).Value = customer;
                         cmd.Parameters.Add("@TelNo",    OdbcType.NChar, 16).Value = cellno;
                         cmd.Parameters.Add("@CtrlNo",   OdbcType.NChar, 8).Value = ctrl;
                         cmd.Parameters.Add("@ProNo",    OdbcType.NChar, 10).Value = prono;

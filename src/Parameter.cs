@@ -37,19 +37,16 @@ namespace DockLibrary
 
             // encode data
             Encryption ecs = new Encryption();
-            String encodeType;
+            String error;
             foreach (String str in inputData)
             {
-                String enStr = ecs.Endata(str, out encodeType);
-                String deStr = ecs.Dedata(enStr, out encodeType);
+                String enStr = ecs.Endata(str, out error);
+                String deStr = ecs.Dedata(enStr, out error);
 
                 encodeData.Add(enStr);
                 decodeData.Add(deStr);
             }
             // end encode data
-
-            int inCount = encodeData.Count;
-            int enCount = decodeData.Count;
         }
     }
 }

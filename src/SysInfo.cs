@@ -46,7 +46,7 @@ namespace DockLibrary
                 }
                 ret = BWS_SERVR_DOC_C;
             }
-            catch(Exception ex)
+            catch(Exception)
             { BWS = BWS_SERVR = BWS_SERVR_DOC_C = null; }
             return ret;
         }
@@ -60,9 +60,7 @@ namespace DockLibrary
             if (HARD_DISK == null)
             {
                 List<string> list = GetHardDisks();
-                int listCount = list.Count;
-                String bigSphereStr = list[listCount - 1];
-                HARD_DISK = bigSphereStr;
+                HARD_DISK = list[list.Count - 1];
             }
             return HARD_DISK;
         }
