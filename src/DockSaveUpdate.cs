@@ -40,13 +40,7 @@ namespace DockLibrary
         /// changes what is stored.
         /// </summary>
         private void SaveThread() { 
-
-        System.DateTime localtime = DateTime.Now;
-            string recvdate = localtime.ToString("yyyyMMdd");
-            string recvtime = localtime.ToString("HHmmss");
-
-            DataProMs dat = new DataProMs();
-            string error = this.SaveDockData(ConfigData.MOBIL_CON);
+            this.SaveDockData(ConfigData.MOBIL_CON);
         }
 
         //Database Save

@@ -216,8 +216,6 @@ namespace DockLibrary
         //8 CLARKEFORMS A
         public static string AddDetailSql(DockDetailObject obj)
         {
-            DateTime localtime = DateTime.Now;
-
             // Inserts a detail row keyed like the updates, on CRDCTRL, PHPRO# and PUHPUU, plus
             // trip fields. The date and time are taken from the object as given.
             string sql = "INSERT INTO PRODCTLIBR.CROSSDOCKD (CRDCTRL,PUHTRM,CDDTRM,PUHPUU,PUHTRP,PUHDAT,PHPRO#,OPTNDR,PHTPCS,PHTWGT,CRDTYPE,CRDUSER,CRDDATE,CRDTIME,CRDEVICE) VALUES ('" + Quote(obj.Crdctrl) + "','" + Quote(obj.Puhtrm) + "','" + Quote(obj.Cddtrm) + "','" + Quote(obj.Puhpuu) + "','" + Quote(obj.Puhtrp) + "','" + Quote(obj.Puhdat) + "','" + Quote(obj.PhproNo) + "','" + Quote(obj.Optndr) + "','" + Quote(obj.Phtpcs) + "','" + Quote(obj.Phtwgt) + "','" + Quote(obj.Crdtype) + "','" + Quote(obj.Crduser) + "','" + Quote(obj.Crddate) + "','" + Quote(obj.Crdtime) + "','" + Quote(obj.Crdevice) + "')";

@@ -36,23 +36,17 @@ namespace DockLibrary
 
         public static string GetLogPath()
         {
-            string strWkPath = GetWorkPath();
-            string strLogPath = strWkPath + LOG_PATH;
-            return strLogPath;
+            return GetWorkPath() + LOG_PATH;
         }
 
         public static string GetIniPath()
         {
-            string strWkPath = GetWorkPath();
-            string strLogPath = strWkPath + INI_PATH;
-            return strLogPath;
+            return GetWorkPath() + INI_PATH;
         }
 
         public static string GetTmpPath()
         {
-            string strWkPath = GetWorkPath();
-            string strLogPath = strWkPath + TMP_PATH;
-            return strLogPath;
+            return GetWorkPath() + TMP_PATH;
         }
 
         /// <summary>
