@@ -175,7 +175,7 @@ namespace DockLibrary
                     mErr = aDockLoadData.GetLoadHeader(cellno, doorObj.Crctrl, doorObj.Crunit, doorObj.Crdes, out outData);                    
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 // The exception text is replaced by a fixed message, so the device never sees
                 // internal details.
@@ -226,10 +226,8 @@ namespace DockLibrary
                 DockLoadData aDockLoadData = new DockLoadData();
                 mErr = aDockLoadData.GetUnloadHeader(cellno, HdrTripInfoObj.Trm, HdrTripInfoObj.Unit, HdrTripInfoObj.Trip, out outData);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                mErr = ex.Message;
-                // Overwrites the line above, so only the fixed message is returned.
                 mErr = "Error for getting header info.";
             }
             return GetResult(mErr, outData);
@@ -305,8 +303,6 @@ namespace DockLibrary
             DataPro aDataPro;
             DockDetailObject DetailObj;
             DockUpdateAs aUpdateAs;
-            string uploadData;
-            DockSaveError aDockError;
 
             try
             {
@@ -352,9 +348,6 @@ namespace DockLibrary
             catch (Exception ex)
             {
                 mErr = ex.Message;
-                // uploadData is cut to 400 characters but not used; Save gets the full message.
-                uploadData = mErr;
-                if (mErr.Length > 400) uploadData = mErr.Substring(0, 400);
                 DockSaveError dockerr = new DockSaveError();
                 // Writes the error record on a background thread. "0" is the control value and "D"
                 // marks detail upload.
@@ -374,8 +367,6 @@ namespace DockLibrary
             DataPro aDataPro;
             DockDetailObject DetailObj;
             DockUpdateAs aUpdateAs;
-            string uploadData;
-            DockSaveError aDockError;
 
             try
             {
@@ -413,8 +404,6 @@ namespace DockLibrary
             catch (Exception ex)
             {
                 mErr = ex.Message;
-                uploadData = mErr;
-                if (mErr.Length > 400) uploadData = mErr.Substring(0, 400);
                 DockSaveError dockerr = new DockSaveError();
                 dockerr.Save(cellno, "0", "R", mErr);
                 mErr = "Error for removing detail info.";
@@ -437,8 +426,6 @@ namespace DockLibrary
             DockExceptObject ExceptObj;
             DockUpdateAs aUpdateAs;
             System.Data.DataTable dt;
-            string uploadData;
-            DockSaveError aDockError;
 
             try
             {
@@ -507,8 +494,6 @@ namespace DockLibrary
             catch (Exception ex)
             {
                 mErr = ex.Message;
-                uploadData = mErr;
-                if (mErr.Length > 400) uploadData = mErr.Substring(0, 400);
                 DockSaveError dockerr = new DockSaveError();
                 // Upload and removal of exceptions both log with type "E".
                 dockerr.Save(cellno, "0", "E", mErr);
@@ -526,8 +511,6 @@ namespace DockLibrary
             DataPro aDataPro;
             DockExceptObject ExceptObj;
             DockUpdateAs aUpdateAs;
-            string uploadData;
-            DockSaveError aDockError;
 
             try
             {
@@ -566,8 +549,6 @@ namespace DockLibrary
             catch (Exception ex)
             {
                 mErr = ex.Message;
-                uploadData = mErr;
-                if (mErr.Length > 400) uploadData = mErr.Substring(0, 400);
                 DockSaveError dockerr = new DockSaveError();
                 dockerr.Save(cellno, "0", "E", mErr);
                 mErr = "Error for removing exception info.";
@@ -620,10 +601,8 @@ namespace DockLibrary
                 }
                 outData = "OK";
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                mErr = ex.Message;
-                // Overwrites the exception message with a fixed one.
                 mErr = "Error for updating header info.";
             }
 
@@ -648,8 +627,6 @@ namespace DockLibrary
             DockDetailObject DetailObj;
             DockUpdateAs aUpdateAs;
             System.Data.DataTable dt;
-            string uploadData;
-            DockSaveError aDockError;
             try
             {
                 if (string.IsNullOrEmpty(data))
@@ -675,8 +652,6 @@ namespace DockLibrary
                     mErr = aUpdateAs.CheckExistDetail(DetailObj, out dt);
                     if (mErr != null)
                     {
-                        // Overwritten at once by the save result below.
-                        mErr = "Error for checking detail existing process.";
                         mErr = DockUpdateMs.SaveDockMultiPro(userObj.Cust_ID, cellno, DetailObj.Crdctrl, DetailObj.PhproNo, "AddDetail", data);
                     }
                     else
@@ -706,8 +681,6 @@ namespace DockLibrary
             catch (Exception ex)
             {
                 mErr = ex.Message;
-                uploadData = mErr;
-                if (mErr.Length > 400) uploadData = mErr.Substring(0, 400);
                 DockSaveError dockerr = new DockSaveError();
                 dockerr.Save(cellno, "0", "A", mErr);
                 // Only this upload path also writes the exception to the text log.
@@ -796,7 +769,6 @@ namespace DockLibrary
             string mErr = null;
             List<string> outData = null;
 
-            DataPro aDataPro = new DataPro();
             try
             {
                 DockLoadData aDockLoadData = new DockLoadData();
@@ -860,9 +832,8 @@ namespace DockLibrary
                 DockLoadData aDockLoadData = new DockLoadData();
                 mErr = aDockLoadData.GetExcept(ctrl, prono, out outData);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                mErr = ex.Message;
                 mErr = "Error for getting exception info.";
             }
             return GetResult(mErr, outData);
@@ -877,8 +848,7 @@ namespace DockLibrary
         private bool IsNumber(string value)
         {
             long result;
-            bool isnumberic = long.TryParse(value,out result);
-            return isnumberic;
+            return long.TryParse(value, out result);
         }
     }
 }
