@@ -64,21 +64,19 @@ namespace DockLibrary
             StreamWriter W = null;
             try
             {
+                if (File.Exists(filename))
                 {
-                    if (File.Exists(filename))
-                    {
-                        W = File.AppendText(filename);
-                    }
-                    else
-                    {
-                        W = new System.IO.StreamWriter(filename);
-                    }
-                    // Every line is prefixed with a local timestamp in the form "yyyy-MM-dd
-                    // HH:mm:ss - ".
-                    string text = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + " - " + message;
-                    W.Flush();
-                    W.WriteLine(text);
+                    W = File.AppendText(filename);
                 }
+                else
+                {
+                    W = new System.IO.StreamWriter(filename);
+                }
+                // Every line is prefixed with a local timestamp in the form "yyyy-MM-dd
+                // HH:mm:ss - ".
+                string text = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + " - " + message;
+                W.Flush();
+                W.WriteLine(text);
             }
             catch (Exception ex)
             {
